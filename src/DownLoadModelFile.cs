@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using HiARUnity;
 
 /// <summary>
 /// Loads exhibit models and scanning-line overlays from asset bundles on device storage and places

@@ -1,5 +1,5 @@
 using UnityEngine;
-using HiARUnity;
+using HiAR;
 
 public class HiARCamera : MonoBehaviour
 {
@@ -135,7 +135,8 @@ public class HiARCamera : MonoBehaviour
     {
         if (Application.isPlaying)
         {
-
+            UpdateTracking();
+            ApplyTracking();
         }
     }
 

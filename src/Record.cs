@@ -91,5 +91,6 @@ public class Record : MonoBehaviour
     int nKf;
     void Update()
     {
+        type = (int)HiAREngine.LastSlamState;
     }
 }

@@ -1,8 +1,5 @@
 using UnityEngine;
-using Deploy;
 using UnityEngine.UI;
-using Sensors;
-using SimpleJSON;
 using UnityEngine.SceneManagement;
 
 public class Setting : MonoBehaviour

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Sensors;
-using SimpleJSON;
 
 /// <summary>
 /// On iPhone every wrapper calls NativePluginIM, and on every other platform, the editor included,

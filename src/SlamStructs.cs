@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
@@ -34,6 +35,15 @@ public struct hiarSlamCameraIntrinsics
     }
 }
 
+[StructLayout(LayoutKind.Sequential)]
+public struct hiarSlamImage
+{
+    public IntPtr data;
+    public int width;
+    public int height;
+    public HiarSlamImageFormat format;
+}
+
 public struct hiarSlamImuData
 {
     /// <summary>
@@ -48,8 +58,6 @@ public struct hiarSlamImuData
 
     public hiarSlamImuData(float[] pSensor, float[] pAngles)
     {
-        pSensor = new float[12];
-        pAngles = new float[3];
         this.pSensor = pSensor;
         this.pAngles = pAngles;
     }

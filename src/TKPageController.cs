@@ -78,7 +78,7 @@ public class TKPageController : MonoBehaviour
 
 
 
-            if (data.Contains("sceneCode"))
+            if (data.ContainsKey("sceneCode"))
             {
                 _Jdata.sceneCode = data["sceneCode"].ToString();
                 // "31" opens the painting scene at once. "32" only arms the tilt check in Update.
@@ -100,7 +100,7 @@ public class TKPageController : MonoBehaviour
                 Debug.Log("没有场景编号");
             }
 
-            if (data.Contains("imgURL"))
+            if (data.ContainsKey("imgURL"))
             {
                 _Jdata.ImaUrl = data["imgURL"].ToString();
                 StartCoroutine(SetUrlPic(_Jdata.ImaUrl));
@@ -110,7 +110,7 @@ public class TKPageController : MonoBehaviour
             {
                 Debug.Log("没有图片URL");
             }
-            if (data.Contains("buttonStatus"))
+            if (data.ContainsKey("buttonStatus"))
             {
                 // buttonStatus is keyed by the same codes that SetSound ("2") and SetLike ("4")
                 // send back. For example {"2":"1","4":"0"} shows sound on and favourite off.
@@ -123,7 +123,7 @@ public class TKPageController : MonoBehaviour
             {
                 Debug.Log("没有声音状态");
             }
-            if (data.Contains("buttonStatus"))
+            if (data.ContainsKey("buttonStatus"))
             {
                 _Jdata.Favor = data["buttonStatus"]["4"].ToString();
                 LikeIson = BooleanAttribute(_Jdata.Favor);
@@ -134,7 +134,7 @@ public class TKPageController : MonoBehaviour
             {
                 Debug.Log("没有收藏状态");
             }
-            if (data.Contains("title"))
+            if (data.ContainsKey("title"))
             {
                 _Jdata.title = data["title"].ToString();
                 _title.text = _Jdata.title;
@@ -145,7 +145,7 @@ public class TKPageController : MonoBehaviour
             {
                 Debug.Log("没有标题");
             }
-            if (data.Contains("subtitle"))
+            if (data.ContainsKey("subtitle"))
             {
                 _Jdata.subtitle = data["subtitle"].ToString();
                 _subtitle.text = _Jdata.subtitle;
@@ -156,7 +156,7 @@ public class TKPageController : MonoBehaviour
             {
                 Debug.Log("没有副标题");
             }
-            if (data.Contains("detail"))
+            if (data.ContainsKey("detail"))
             {
                 _Jdata.detail = data["detail"].ToString();
                 _detail.text = _Jdata.detail;
@@ -168,7 +168,7 @@ public class TKPageController : MonoBehaviour
                 Debug.Log("没有正文");
             }
 
-            if (data.Contains("shareDisplay"))
+            if (data.ContainsKey("shareDisplay"))
             {
                 _Jdata.shareDisplay = data["shareDisplay"].ToString();
                 setShareDisplay(BooleanAttribute(_Jdata.shareDisplay));
@@ -179,7 +179,7 @@ public class TKPageController : MonoBehaviour
                 Debug.Log("分享按钮不设置");
             }
 
-            if (data.Contains("textEnable"))
+            if (data.ContainsKey("textEnable"))
             {
                 _Jdata.textEnable = data["textEnable"].ToString();
                 //设置唐卡M
@@ -191,7 +191,7 @@ public class TKPageController : MonoBehaviour
                 Debug.Log("正文开关不设置");
             }
 
-            if (data.Contains("AudioDisplay"))
+            if (data.ContainsKey("AudioDisplay"))
             {
                 _Jdata.AudioDisplay = data["AudioDisplay"].ToString();
                 setAudioDisplay(BooleanAttribute(_Jdata.AudioDisplay));

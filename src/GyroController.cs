@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class gyroscope : MonoBehaviour
+public class GyroController : MonoBehaviour
 {
     bool draw = false;
     bool gyinfo = false;
