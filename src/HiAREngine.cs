@@ -182,7 +182,7 @@ public class HiAREngine : MonoBehaviour
 
     void Update()
     {
-        if (webCam == null || !webCam.didUpdateThisFrame)
+        if (!webCam.didUpdateThisFrame)
             return;
         GCHandle pixels = GCHandle.Alloc(webCam.GetPixels32(), GCHandleType.Pinned);
         try

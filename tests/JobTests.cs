@@ -290,6 +290,8 @@ public class JobTests : Scenes
         Assert.Equal(0, SlamPlugin.hiarSlamSaveAreaDesc(slam, desc));
         Assert.Contains("slamMode 2", File.ReadAllText(desc));
         Assert.Equal(0, SlamPlugin.hiarSlamDestroy(slam));
+        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+        Assert.ThrowsAny<Exception>(() => SlamPlugin.hiarSlamGetVersion(out version));
     }
 
     private static HiarSlamPose Track(IntPtr slam, byte[] pixels)

@@ -11,10 +11,11 @@ using Xunit;
 public abstract class Scenes : IDisposable
 {
     protected readonly List<string> logs = new List<string>();
+    private readonly string persistentDataPath = Path.Combine(Path.GetTempPath(), "museum-tests", Guid.NewGuid().ToString());
 
     protected Scenes()
     {
-        EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "museum-tests", Guid.NewGuid().ToString());
+        EngineHost.PersistentDataPath = persistentDataPath;
         EngineHost.Platform = RuntimePlatform.Android;
         HiAREngine.ContentFlipH = false;
         Museum.Start();
@@ -29,6 +30,7 @@ public abstract class Scenes : IDisposable
     public void Dispose()
     {
         Application.logMessageReceived -= Keep;
+        Directory.Delete(persistentDataPath, true);
     }
 
     protected static void Do(params string[] actions)
