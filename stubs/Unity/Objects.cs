@@ -108,8 +108,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null)
         {
-            MonoBehaviour receiver = components.OfType<MonoBehaviour>().FirstOrDefault(b => b.Message(methodName, value));
-            if (receiver == null)
+            bool received = false;
+            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
+                received |= behaviour.Message(methodName, value);
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
