@@ -61,7 +61,7 @@ namespace UnityEngine
         {
             FrameCount++;
             Time += DeltaTime;
-            List<MonoBehaviour> behaviours = Objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> behaviours = Behaviours();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b.isActiveAndEnabled && !b.started).ToList())
             {
                 behaviour.started = true;
@@ -107,6 +107,11 @@ namespace UnityEngine
             GuiLabels[guiOwner].Add(text);
         }
 
+        private static List<MonoBehaviour> Behaviours()
+        {
+            return Objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        }
+
         private static void Send(List<MonoBehaviour> behaviours, string message)
         {
             foreach (MonoBehaviour behaviour in behaviours)
@@ -116,7 +121,7 @@ namespace UnityEngine
 
         private static void Unload()
         {
-            List<MonoBehaviour> behaviours = Objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> behaviours = Behaviours();
             foreach (MonoBehaviour behaviour in behaviours)
                 behaviour.Disable();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => b.awoken))
