@@ -16,8 +16,8 @@ public class GyroController : MonoBehaviour
     public void SetGyroEnable(bool ison)
     {
         // gyinfo is only set here, so until the first call Update ignores the gyro and OnGUI shows
-        // the failure label. Disabling leaves gyinfo true, and Update keeps applying the attitude.
-        gyinfo = SystemInfo.supportsGyroscope; //判断设备是否支持陀螺仪
+        // the failure label. Disabling clears gyinfo again, and Update stops applying the attitude.
+        gyinfo = SystemInfo.supportsGyroscope && ison; //判断设备是否支持陀螺仪
         go = Input.gyro; //获取陀螺仪
 
         if (ison)

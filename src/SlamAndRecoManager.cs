@@ -32,9 +32,8 @@ public class SlamAndRecoManager : MonoBehaviour
         Debug.Log("sye+显示模型唐卡");
         TheScanningTipOfTangka.SetActive(true);
         Debug.Log("sye+显示唐卡扫描线");
-        // The gyro is enabled 0.2 s later, after resetScene has disabled it in this frame. The
-        // coroutine is not stopped by resetScene, so a reset within 0.2 s is still followed by the
-        // gyro switching on.
+        // The gyro is enabled 0.2 s later, after resetScene has disabled it in this frame. A reset
+        // within 0.2 s stops the coroutine, so the gyro stays off.
         StartCoroutine(startGyro());
         Debug.Log("sye+开启陀螺仪");
         _hiar.RecoIsStart = true;
@@ -70,11 +69,12 @@ public class SlamAndRecoManager : MonoBehaviour
     #endregion
     #region resetFunction
     /// <summary>
-    /// Shared by both open methods and by the back button. It turns off recognition, SLAM and the
-    /// gyro, and hides every model, tip and error message.
+    /// Shared by both open methods and by the back button. It stops the delayed gyro and SLAM starts,
+    /// turns off recognition, SLAM and the gyro, and hides every model, tip and error message.
     /// </summary>
     public void resetScene()
     {
+        StopAllCoroutines();
         SlamAndRecoReset();
         Debug.Log("sye+状态");
         gyroReset();

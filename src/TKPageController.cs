@@ -39,7 +39,7 @@ public class TKPageController : MonoBehaviour
     public RectTransform Back;
     #endregion
 
-    JsonForData _Jdata;
+    JsonForData _Jdata = new JsonForData();
     public Vector3 scaleSize;
     public float scaleTime;
     public GameObject TipsForTiaoqiamu;

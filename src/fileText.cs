@@ -29,6 +29,7 @@ public class fileText : MonoBehaviour
         {
             StreamReader reader = new StreamReader(path);
             contents = reader.ReadToEnd();
+            reader.Close();
             string encdata = AESEncrypt(contents);
             str = encdata;
             CreateOrOPenFile(Application.streamingAssetsPath, "Recog_bk.prototxt", str);

@@ -46,13 +46,15 @@ public class JobTests : Scenes
     public void PageButtonsAnimateAndTellTheActivity()
     {
         OpenMuseum();
+        Do("click Back");
+        Assert.Equal("activity.message(1)", EngineHost.ActivityCalls.Last());
         Do("send Canvas messageForAndroid {\"sceneCode\":\"31\"}", "click Sound");
         Assert.Equal("sound_on", Get<Image>("Sound").sprite.name);
         Do("wait 0.2", "click Like", "wait 0.2", "click Retweet", "click Navigation", "click Back", "wait 0.3");
 
         Assert.Equal("sound_off", Get<Image>("Sound").sprite.name);
         Assert.Equal("like_on", Get<Image>("Like").sprite.name);
-        Assert.Equal(new[] { "2", "4", "5", "6", "1" }.Select(c => "activity.message(" + c + ")"), EngineHost.ActivityCalls.Skip(1));
+        Assert.Equal(new[] { "2", "4", "5", "6", "1" }.Select(c => "activity.message(" + c + ")"), EngineHost.ActivityCalls.Skip(2));
         Assert.Equal(Vector3.one, Find("Back").transform.localScale);
         Assert.False(Find("Tangka").activeSelf);
     }
@@ -133,6 +135,9 @@ public class JobTests : Scenes
         Do("send TuoLuoYi ObjOFF");
         Assert.False(Find("TuoLuoYiModel").activeSelf);
         Assert.Equal(new Vector3(0, 0, 1), Find("IphoneGyro").transform.forward);
+
+        Do("send SlamAndRecoManager resetScene", "gyro 0 0 0 1", "wait 0.1");
+        Assert.True(Find("MainCamera").transform.forward.z > 0.9999f);
     }
 
     [Fact]

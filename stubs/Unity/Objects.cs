@@ -257,6 +257,8 @@ namespace UnityEngine
             return coroutine;
         }
 
+        public void StopAllCoroutines() { coroutines.Clear(); }
+
         internal void Step(Coroutine coroutine)
         {
             while (coroutine.stack.Count > 0)
