@@ -42,10 +42,10 @@ public class CompController : MonoBehaviour
 
     #region Methods
 
-    private bool IsAPointInACamera(Camera cam, Vector3 wordPos) {
+    private bool IsAPointInACamera(Camera cam, Vector3 worldPos) {
 
 		bool result = false;
-		Vector3 posViewport = cam.WorldToViewportPoint(wordPos);
+		Vector3 posViewport = cam.WorldToViewportPoint(worldPos);
 		Debug.Log("posviewport" + posViewport.ToString());
 
 		// Rect.Contains tests only x and y, so (0.5, 0.5, -3) passes here although it lies behind

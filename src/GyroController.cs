@@ -5,7 +5,7 @@ public class GyroController : MonoBehaviour
     bool draw = false;
     bool gyinfo = false;
 
-    Gyroscope go;
+    Gyroscope gyro;
 
     // Use this for initialization
     void Start()
@@ -18,15 +18,15 @@ public class GyroController : MonoBehaviour
         // gyinfo is only set here, so until the first call Update ignores the gyro and OnGUI shows
         // the failure label. Disabling clears gyinfo again, and Update stops applying the attitude.
         gyinfo = SystemInfo.supportsGyroscope && ison; //判断设备是否支持陀螺仪
-        go = Input.gyro; //获取陀螺仪
+        gyro = Input.gyro; //获取陀螺仪
 
         if (ison)
         {
-            go.enabled = true;
+            gyro.enabled = true;
         }
         else
         {
-            go.enabled = false;
+            gyro.enabled = false;
         }
 
     }
@@ -36,10 +36,10 @@ public class GyroController : MonoBehaviour
     {
         if (gyinfo)
         {
-            Vector3 position = go.attitude.eulerAngles;
-            position = new Vector3(-position.x, -position.y, position.z);
+            Vector3 angles = gyro.attitude.eulerAngles;
+            angles = new Vector3(-angles.x, -angles.y, angles.z);
 
-            transform.eulerAngles = position;
+            transform.eulerAngles = angles;
 
             transform.Rotate(Vector3.right * 90, Space.World);
             draw = false;

@@ -15,7 +15,7 @@ public class HiARCamera : MonoBehaviour
     protected Matrix4x4 right = new Matrix4x4();
     protected Matrix4x4 optical = new Matrix4x4();
 
-    private HiAREngineMonoBehaviour hiarengin;
+    private HiAREngineMonoBehaviour hiarEngine;
 
     /// <summary>
     /// Sets up this eye's camera with the given clip planes and projection, and loads calibration
@@ -27,7 +27,7 @@ public class HiARCamera : MonoBehaviour
 
         // Requires a scene object named HiARCamera with a HiAREngineMonoBehaviour, or this line
         // throws.
-        hiarengin = GameObject.Find("HiARCamera").GetComponent<HiAREngineMonoBehaviour>();
+        hiarEngine = GameObject.Find("HiARCamera").GetComponent<HiAREngineMonoBehaviour>();
         cam.orthographic = false;
         cam.nearClipPlane = nearClipPlane;
         cam.farClipPlane = farClipPlane;
@@ -46,7 +46,7 @@ public class HiARCamera : MonoBehaviour
         int cullingmask = cam.cullingMask;
         cam.cullingMask = ((cullingmask | m) - m);
 
-        if (hiarengin.useSpliteScreen)
+        if (hiarEngine.useSpliteScreen)
         {
             CalibrateMatrix();
         }
@@ -110,13 +110,13 @@ public class HiARCamera : MonoBehaviour
     /// </summary>
     protected virtual void ApplyTracking()
     {
-        if (!hiarengin)
+        if (!hiarEngine)
             return;
         // Repositions the eye only while arVisible is false; the eye pose is the inverse of the
         // eye calibration times the tracked pose.
-        if (hiarengin.useSpliteScreen && !arVisible)
+        if (hiarEngine.useSpliteScreen && !arVisible)
         {
-            optical = hiarengin.matPos;
+            optical = hiarEngine.matPos;
             Matrix4x4 matrix4x4;
             matrix4x4 = new Matrix4x4();
             if (eye == Eye.LeftEye)

@@ -5,11 +5,11 @@ public class IphoneGyro: MonoBehaviour {
     void Update() {
 
         // A zero vector when both positions coincide makes LookRotation return identity.
-        Vector3 vecTarget_to_me = target.position - transform.position;
+        Vector3 vecMe_to_target = target.position - transform.position;
 
-        Quaternion monsterRoation = Quaternion.LookRotation(vecTarget_to_me);
+        Quaternion targetRotation = Quaternion.LookRotation(vecMe_to_target);
 
-        transform.rotation = monsterRoation;
+        transform.rotation = targetRotation;
 
  
     }

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class Record : MonoBehaviour
 {
     GUIStyle constfont;
-    GUIStyle dymicfont;
+    GUIStyle dynamicfont;
     GUIStyle statefont;
     string stateContext = null;
     string info;
@@ -25,11 +25,11 @@ public class Record : MonoBehaviour
     void Start()
     {
         constfont = new GUIStyle();
-        dymicfont = new GUIStyle();
+        dynamicfont = new GUIStyle();
         statefont = new GUIStyle();
 
         SetFontStyle(constfont, Color.red, 80);
-        SetFontStyle(dymicfont, Color.green, 80);
+        SetFontStyle(dynamicfont, Color.green, 80);
         SetFontStyle(statefont, Color.blue, 60);
 
         // Starts at DateTime.MinValue until Save is first pressed.
@@ -57,11 +57,11 @@ public class Record : MonoBehaviour
         }
 
         GUI.Label(new Rect(0, 250, 200, 200), "MapPoints:", constfont);// 显示文本Label
-        GUI.Label(new Rect(400, 250, 200, 200), nMp.ToString(), dymicfont);
+        GUI.Label(new Rect(400, 250, 200, 200), nMp.ToString(), dynamicfont);
 
 
         GUI.Label(new Rect(0, 350, 200, 200), "KFrame:", constfont);// 显示文本Label
-        GUI.Label(new Rect(400, 350, 200, 200), nKf.ToString(), dymicfont);
+        GUI.Label(new Rect(400, 350, 200, 200), nKf.ToString(), dynamicfont);
 
         // A code outside -1..3 leaves stateContext as it was, so the previous text stays on
         // screen, or null before any match.

@@ -17,8 +17,8 @@ public class ShaiDaFoManager : MonoBehaviour
     {
         // Direction from this object to _mianC, so the object turns to face it every frame. If
         // both positions coincide the vector is zero and Unity logs a warning instead of rotating.
-        var LookRotation = _mianC.position - transform.position;
-        Quaternion newTarget = Quaternion.LookRotation(LookRotation);
+        var lookDirection = _mianC.position - transform.position;
+        Quaternion newTarget = Quaternion.LookRotation(lookDirection);
         transform.rotation = newTarget;
 		
 		// The painting's scanning tip is hidden once this object enters the view. Nothing here
@@ -32,11 +32,11 @@ public class ShaiDaFoManager : MonoBehaviour
 		///<summary>
  ///点是否在摄象机的范围之内, 如果点与摄象机的连线被物体阻挡，依然会返回true
  ///</summary>
- private bool IsAPointInACamera(Camera cam, Vector3 wordPos ){
+ private bool IsAPointInACamera(Camera cam, Vector3 worldPos ){
   bool ret = false;         
   
   //看这个点是否在摄象机的顶底左右前后六个平面的范围之内
-  Vector3 viewPos = cam.WorldToViewportPoint( wordPos );
+  Vector3 viewPos = cam.WorldToViewportPoint( worldPos );
   // Only x and y count here. Rect.Contains is inclusive at 0 and exclusive at 1, so a point
   // exactly on the right or top edge is outside.
   bool inner = new Rect(0, 0, 1, 1).Contains( viewPos );

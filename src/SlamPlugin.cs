@@ -28,15 +28,15 @@ public static class SlamPlugin
     /// The structs go by reference, so hiarSlamImuData must carry arrays of 12 and 3 floats to
     /// marshal.
     /// </summary>
-    public static int hiarSlamProcessFrame(IntPtr slamAdress, ref hiarSlamImage image,ref hiarSlamImuData imu,ref HiarSlamPose slamPos)
+    public static int hiarSlamProcessFrame(IntPtr slam, ref hiarSlamImage image,ref hiarSlamImuData imu,ref HiarSlamPose slamPos)
     {
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            return NativePluginIM.hiarSlamProcessFrame(slamAdress, ref image,ref imu,ref slamPos);
+            return NativePluginIM.hiarSlamProcessFrame(slam, ref image,ref imu,ref slamPos);
         }
         else
         {
-            return NativePlugin.hiarSlamProcessFrame(slamAdress, ref image,ref imu,ref slamPos);
+            return NativePlugin.hiarSlamProcessFrame(slam, ref image,ref imu,ref slamPos);
         }
     }
 

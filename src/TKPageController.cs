@@ -50,7 +50,7 @@ public class TKPageController : MonoBehaviour
     public Text _subtitle;
     public Text _detail;
 
-    float intervelTime = 1f;
+    float intervalTime = 1f;
     float currentTime;
 
     public bool isGyro;
@@ -235,7 +235,7 @@ public class TKPageController : MonoBehaviour
                 {
                     currentTime += Time.deltaTime;
                     _SlamAndRecoManager.TheScanningTipOfTiaoqiamu.SetActive(false);
-                    if (currentTime > intervelTime)
+                    if (currentTime > intervalTime)
                     {
                         Debug.Log(" 准备进入");
                         // Cleared before opening so the scene opens only once. ErrorOfTiaoqiamu

@@ -6,7 +6,7 @@ public class TuoLuoYi : MonoBehaviour
     bool draw = false;
     public bool gyinfo = false;
 
-    Gyroscope go;
+    Gyroscope gyro;
 
     bool ison;
     public GameObject _ShaiDaFo;
@@ -24,9 +24,9 @@ public class TuoLuoYi : MonoBehaviour
     {
 
         gyinfo = SystemInfo.supportsGyroscope; //判断设备是否支持陀螺仪
-        go = Input.gyro; //获取陀螺仪
+        gyro = Input.gyro; //获取陀螺仪
 
-        go.enabled = true;
+        gyro.enabled = true;
         Invoke("ObjON", 0.1f);
     }
 
@@ -48,12 +48,12 @@ public class TuoLuoYi : MonoBehaviour
         // gyinfo is only set in Init, so before Init this object does not follow the gyro.
         if (gyinfo)
         {
-            Vector3 position = go.attitude.eulerAngles;
+            Vector3 angles = gyro.attitude.eulerAngles;
             // Negating x and y turns the gyro's right-handed attitude into Unity's left-handed
             // rotation. The 90° world-x turn makes an upright phone look forward.
-            position = new Vector3(-position.x, -position.y, position.z);
+            angles = new Vector3(-angles.x, -angles.y, angles.z);
 
-            transform.eulerAngles = position;
+            transform.eulerAngles = angles;
 
             transform.Rotate(Vector3.right * 90, Space.World);
             draw = false;

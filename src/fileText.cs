@@ -32,7 +32,7 @@ public class fileText : MonoBehaviour
             reader.Close();
             string encdata = AESEncrypt(contents);
             str = encdata;
-            CreateOrOPenFile(Application.streamingAssetsPath, "Recog_bk.prototxt", str);
+            CreateOrOpenFile(Application.streamingAssetsPath, "Recog_bk.prototxt", str);
         }
 
     }
@@ -71,7 +71,7 @@ public class fileText : MonoBehaviour
         { cryptoBytes = null; }
         return (Convert.ToBase64String(cryptoBytes));
     }
-    private void CreateOrOPenFile(string path, string name, string info)
+    private void CreateOrOpenFile(string path, string name, string info)
     {
         Debug.Log("create");
         //创建文件,写入文件流
