@@ -36,15 +36,14 @@ public class HiARCamera : MonoBehaviour
         // orders it after lower-depth cameras.
         cam.clearFlags = CameraClearFlags.Nothing;
         cam.depth = 2;
-        cam.transform.position = new Vector3(0, 0, 0);
-        cam.transform.rotation = new Quaternion(0, 0, 0, 1);
-        cam.transform.localScale = new Vector3(1, 1, 1);
+        cam.transform.position = Vector3.zero;
+        cam.transform.rotation = Quaternion.identity;
+        cam.transform.localScale = Vector3.one;
 
         // 0x40000000 is bit 30, so this removes layer 30 from the culling mask; OR first then
         // subtract so the result is correct whether or not the bit was set.
         int m = 0x40000000;
-        int cullingmask = cam.cullingMask;
-        cam.cullingMask = ((cullingmask | m) - m);
+        cam.cullingMask = (cam.cullingMask | m) - m;
 
         if (hiarEngine.useSpliteScreen)
         {

@@ -33,8 +33,6 @@ public class ShaiDaFoManager : MonoBehaviour
  ///点是否在摄象机的范围之内, 如果点与摄象机的连线被物体阻挡，依然会返回true
  ///</summary>
  private bool IsAPointInACamera(Camera cam, Vector3 worldPos ){
-  bool ret = false;         
-  
   //看这个点是否在摄象机的顶底左右前后六个平面的范围之内
   Vector3 viewPos = cam.WorldToViewportPoint( worldPos );
   // Only x and y count here. Rect.Contains is inclusive at 0 and exclusive at 1, so a point
@@ -48,8 +46,7 @@ public class ShaiDaFoManager : MonoBehaviour
   if( viewPos.z >  cam.nearClipPlane && viewPos.z <= cam.farClipPlane) {
             inF = true; 
         } 
-  ret = inner && inF;
-  return ret;
+  return inner && inF;
  }
 	
 

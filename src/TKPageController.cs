@@ -71,9 +71,8 @@ public class TKPageController : MonoBehaviour
         if (jsons != null)
         {
             //Json数据解析
-            string json1 = jsons;
             // Malformed JSON throws here, before any value is applied.
-            JsonData data = JsonMapper.ToObject(json1);
+            JsonData data = JsonMapper.ToObject(jsons);
             _Jdata = new JsonForData();
 
 

@@ -66,6 +66,6 @@ public class TuoLuoYi : MonoBehaviour
 
     void OnGUI()
     {
-        GUILayout.Label("-------------" + Application.persistentDataPath.ToString());
+        GUILayout.Label("-------------" + Application.persistentDataPath);
     } 
 }

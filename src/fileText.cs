@@ -30,8 +30,7 @@ public class fileText : MonoBehaviour
             StreamReader reader = new StreamReader(path);
             contents = reader.ReadToEnd();
             reader.Close();
-            string encdata = AESEncrypt(contents);
-            str = encdata;
+            str = AESEncrypt(contents);
             CreateOrOpenFile(Application.streamingAssetsPath, "Recog_bk.prototxt", str);
         }
 
